@@ -7,7 +7,7 @@ using FlipWebApps.BeautifulTransitions.Scripts.DisplayItem;
 /// StartSpawning sets isSpawning.
 /// </summary>
 [System.Serializable]
-public class MasterSpawner : ScriptableObject
+public class MasterSpawner : MonoBehaviour
 {
     [SerializeField]
     public List<Wave> numberOfWaves = new List<Wave>();
