@@ -106,6 +106,8 @@ public class Level
         baseTrigger.size = new Vector3(3, 2, 3);
         baseTrigger.isTrigger = true;
 
+        // The ground under everything, so that every tap hits something.
+        Make("Ground", "Untagged", new Vector3(0, -1, 0)).AddComponent<BoxCollider>().size = new Vector3(200, 1, 200);
         spots = new[] { Spot(-6, 2), Spot(4, 0), Spot(8, -10) };
 
         startPanel = Make("Start panel");

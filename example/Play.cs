@@ -146,7 +146,7 @@ public static class Play
         Level level = Level.current;
         TowerGUI gui = level.gui;
         var text = new StringBuilder();
-        text.AppendLine($"{SceneManager.GetActiveScene().name}  Money {level.gm.Money.text}  Hearts {level.gm.Hearts.text}  time x{Time.timeScale}"
+        text.AppendLine($"{SceneManager.GetActiveScene().name}  Money {level.gm.Money.text}  Hearts {level.gm.Hearts.text}  time x{Time.timeScale}  camera over ({level.touch.transform.position.x:0.#}, {level.touch.transform.position.z:0.#})"
             + $"  | APC [{gui.Apc_Cost.text}]  Tank [{gui.Tank_Cost.text}]  Car [{gui.ArmoredCar_Cost.text}]  Sell [{gui.Sell_Cost.text}]");
         var up = new List<string>();
         GameObject[] panels = level.tutorial.GetComponent<TutorialHandler>().tutorialGOs;
