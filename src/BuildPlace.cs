@@ -145,7 +145,7 @@ public class BuildPlace : MonoBehaviour {
     public void ShowUI()
     {
         selected = !selected;
-        Range.SetActive(selected);
+        rangeDisplay.SetActive(selected);
     }
 
     public void toggleRangeDisplay()

@@ -146,8 +146,8 @@ public class LevelEndTransition : MonoBehaviour
         if (starsForLevel > 0)
         {
             // Any star unlocks; a zero-star result leaves the key untouched. A scene ending in 3
-            // writes the unlock key formatted with 3.
-            PlayerPrefs.SetInt(string.Format(ImportantStrings.s_Unlocked, level), 1);
+            // writes the unlock key formatted with 4, the one NextLevel reads.
+            PlayerPrefs.SetInt(string.Format(ImportantStrings.s_Unlocked, level + 1), 1);
         }
 
         //Making sure that the next star is level is higher than the current, otherwise we dont save cuz were not better!

@@ -61,7 +61,14 @@ public class MyTouchHandler : MonoBehaviour
 
     void Update()
     {
-        DetectSwipe();
+        if (androidBuild)
+        {
+            DetectSwipe();
+        }
+        else
+        {
+            mouseSwipe();
+        }
         if(swipeDirection!= Swipe.None)
         { 
             MoveCameraWithTouch();
@@ -272,8 +279,9 @@ public class MyTouchHandler : MonoBehaviour
 
             DetectSwipe();
 
-            // Needs an active touch. The deltas are negated so the view moves against the finger.
-            Vector2 tempPos = Input.GetTouch(0).deltaPosition;
+            // On Android this needs an active touch. The deltas are negated so the view moves against
+            // the finger.
+            Vector2 tempPos = androidBuild ? Input.GetTouch(0).deltaPosition : MouseDeltaPosition();
 
             transform.Translate(-tempPos.x * CAMERA_MOVE_SPEED, 0, -tempPos.y * CAMERA_MOVE_SPEED);
         }

@@ -137,8 +137,8 @@ public class TDEnemy : MonoBehaviour
     {
         Vector3 direction = target.position - transform.position;
 
-        // The movement speed doubles as the turn rate, in radians per second.
-        float speed_Rot = speed * Time.deltaTime;
+        // The turn rate is rotationSpeed, in radians per second.
+        float speed_Rot = rotationSpeed * Time.deltaTime;
 
 
         Vector3 newDirection = Vector3.RotateTowards(transform.forward, direction, speed_Rot, 0);

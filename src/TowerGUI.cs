@@ -68,21 +68,26 @@ public class TowerGUI : MonoBehaviour
     /// </summary>
     public void updateTowerModel()
     {
+        // The range ring is sized by the tower's range, and is 0 for an empty place.
+        int range = 0;
         switch (buildLocation.tType)
         {
             case BuildPlace.TowerType.APC:
                 buildLocation.towerPrefab = towerModels.APC_prefabs[buildLocation.level];
                 buildLocation.hasBuilt = true;
+                range = towerModels.APC_Range[buildLocation.level];
                 break;
 
             case BuildPlace.TowerType.Tank:
                 buildLocation.towerPrefab = towerModels.Tank_prefabs[buildLocation.level];
                 buildLocation.hasBuilt = true;
+                range = towerModels.Tank_Range[buildLocation.level];
                 break;
 
             case BuildPlace.TowerType.ArmoredCar:
                 buildLocation.towerPrefab = towerModels.ArmorCar_prefabs[buildLocation.level];
                 buildLocation.hasBuilt = true;
+                range = towerModels.ArmorCar_Range[buildLocation.level];
                 break;
 
             case BuildPlace.TowerType.none:
@@ -92,6 +97,7 @@ public class TowerGUI : MonoBehaviour
 
         UpdateCostUI();
         buildLocation.SpawnTower();
+        buildLocation.GetComponentInChildren<BuildingRange>(true).UpdateRange(range);
     }
 
     public void buy_APC()
@@ -259,7 +265,7 @@ public class TowerGUI : MonoBehaviour
     }
 
     /// <summary>
-    /// For APC and Tank towers, the buy method of the current type raises the level by one.
+    /// The buy method of the current type raises the level by one.
     /// </summary>
     public void Upgrade()
     {
@@ -271,6 +277,11 @@ public class TowerGUI : MonoBehaviour
         if(buildLocation.tType == BuildPlace.TowerType.Tank)
         {
             buy_Tank();
+        }
+
+        if(buildLocation.tType == BuildPlace.TowerType.ArmoredCar)
+        {
+            buy_ArmorCar();
         }
     }
 
