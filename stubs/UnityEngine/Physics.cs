@@ -1,5 +1,6 @@
 // A plain stand-in for the Unity engine, not Unity itself: colliders of one plain shape, bodies that
 // move by their velocity, trigger messages, a camera whose rays go straight down, and raycasts.
+// Shapes keep their own size whatever the scale of their transform.
 using System;
 using System.Collections.Generic;
 using System.Linq;
