@@ -20,7 +20,8 @@ public class LevelTests
 
     void Start(bool endless = false, bool mouse = false)
     {
-        PlayerPrefs.path = Path.GetTempFileName();
+        PlayerPrefs.path = Path.Combine(Path.GetTempPath(), "TowerDefenceTests.PlayerPrefs.txt");
+        File.Delete(PlayerPrefs.path);
         Play.Start("Level1", endless, mouse);
         level = Level.current;
     }

@@ -25,8 +25,6 @@ namespace UnityEngine
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
 
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
-
-        public override string ToString() => $"({x:0.##}, {y:0.##})";
     }
 
     public struct Vector3
@@ -99,8 +97,6 @@ namespace UnityEngine
             float cos = (float)Math.Cos(maxRadiansDelta), sin = (float)Math.Sin(maxRadiansDelta);
             return (a * cos + Cross(axis, a) * sin + axis * (Dot(axis, a) * (1 - cos))) * length;
         }
-
-        public override string ToString() => $"({x:0.##}, {y:0.##}, {z:0.##})";
     }
 
     public struct Quaternion
@@ -171,7 +167,5 @@ namespace UnityEngine
             this.b = b;
             this.a = a;
         }
-
-        public override string ToString() => $"RGBA({r:0.##}, {g:0.##}, {b:0.##}, {a:0.##})";
     }
 }
