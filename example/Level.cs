@@ -79,7 +79,7 @@ public class Level
         end.GameOverPanel = endPanel = Make("Level end panel");
         end.StarCompleteColor = new Color(1, 0.85f, 0);
         end.StarFailColor = new Color(0.3f, 0.3f, 0.3f);
-        for (int id = 1; id <= 3; id++)
+        for (int id = 0; id < 3; id++)
         {
             GameObject star = Make("Star " + id, ImportantStrings.t_Star, Vector3.zero, endPanel.transform);
             star.AddComponent<Image>();

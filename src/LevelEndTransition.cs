@@ -92,7 +92,7 @@ public class LevelEndTransition : MonoBehaviour
             {
                 //abstract the star hanlder
                 //will have an ID !0-2, that represnets certain stars, if as long as the total stars are higher than the id, set it complete
-                if (starsForLevel >= child.GetComponent<StarHandler>().StarID)
+                if (starsForLevel > child.GetComponent<StarHandler>().StarID)
                 {
                     child.GetComponent<Image>().color = StarCompleteColor;
                 }
@@ -116,13 +116,12 @@ public class LevelEndTransition : MonoBehaviour
         //next level
         currentLevel += 1;
 
-        //make sure that the next scene does not have to obtain the time scale, we reset to 1 alwyas
-        Time.timeScale = 1;
-
-
         //Load next scene if the next scene has been unlocked
         if (PlayerPrefs.GetInt(string.Format(ImportantStrings.s_Unlocked, (currentLevel))) == 1)
             {
+                //make sure that the next scene does not have to obtain the time scale, we reset to 1 before loading
+                Time.timeScale = 1;
+
                 TransitionManager tm = GameObject.FindGameObjectWithTag("TM").GetComponent<TransitionManager>();
                 tm.TransitionOutAndLoadScene(string.Format(ImportantStrings.s_Level, currentLevel));
                 return;

@@ -189,6 +189,7 @@ public class MasterSpawner : MonoBehaviour
         if (numberOfWaves.Count <= 0)
         {
             Debug.LogWarning("There are no waves setup");
+            return;
         }
 
         waveNumber = 0;

@@ -125,7 +125,7 @@ public class MyTouchHandler : MonoBehaviour
                 }
             }
 
-            if (touch.phase == TouchPhase.Ended)
+            if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
             {
                 moveCamera = false;
 

@@ -324,6 +324,7 @@ public class LevelTests
         level.gm.TakeDamage(10);
         Do("press next");
         Assert.Equal("Level1", SceneManager.GetActiveScene().name);
+        Assert.Equal(0, Time.timeScale);
         Start();
         FinishWaves();
         Do("press next");
