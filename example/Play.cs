@@ -130,11 +130,15 @@ public static class Play
         }
     }
 
+    /// <summary>The screen point whose ray from Camera.ScreenPointToRay passes over the world point.</summary>
     static string Screen(Vector3 world)
     {
-        Vector3 camera = Level.current.touch.transform.position;
-        return $"({(world.x - camera.x) / 0.05f + 400:0}, {(world.z - camera.z) / 0.05f + 300:0})";
+        Camera camera = Camera.main;
+        Vector3 at = camera.transform.position;
+        return $"({(world.x - at.x) / camera.unitsPerPixel + camera.pixelWidth / 2f:0}, {(world.z - at.z) / camera.unitsPerPixel + camera.pixelHeight / 2f:0})";
     }
+
+    public static TDEnemy[] Enemies() => GameObject.FindGameObjectsWithTag("Enemy").Select(o => o.GetComponent<TDEnemy>()).ToArray();
 
     /// <summary>Where on the screen each build spot is.</summary>
     public static string Spots() =>
@@ -188,8 +192,7 @@ public static class Play
             }
         }
         text.AppendLine("Spots: " + (towers.Count == 0 ? "all empty" : string.Join("; ", towers)));
-        IEnumerable<string> enemies = GameObject.FindGameObjectsWithTag("Enemy").Select(o => o.GetComponent<TDEnemy>())
-            .Select(e => $"{e.gameObject.name.Replace("(Clone)", "")} at {Screen(e.transform.position)} health {e.health}{(e.isDead ? " (dead)" : "")}");
+        IEnumerable<string> enemies = Enemies().Select(e => $"{e.gameObject.name.Replace("(Clone)", "")} at {Screen(e.transform.position)} health {e.health}{(e.isDead ? " (dead)" : "")}");
         text.AppendLine("Enemies: " + (enemies.Any() ? string.Join("; ", enemies) : "none"));
         return text.ToString();
     }

@@ -43,8 +43,6 @@ public class LevelTests
         Assert.True(done());
     }
 
-    static TDEnemy[] Enemies() => GameObject.FindGameObjectsWithTag("Enemy").Select(o => o.GetComponent<TDEnemy>()).ToArray();
-
     static int Children(Component parent, string name) => parent.transform.Cast<Transform>().Count(t => t.gameObject.name == name + "(Clone)");
 
     GameObject Ring(int spot) => level.spots[spot].GetComponentInChildren<BuildingRange>(true).gameObject;
@@ -94,7 +92,7 @@ public class LevelTests
         WaitUntil(() => level.spawns[1].transform.Cast<Transform>().Any());
         Assert.Equal(4, level.spawns[0].transform.Cast<Transform>().Count());
         WaitUntil(() => level.endPanel.activeSelf);
-        Assert.Empty(Enemies());
+        Assert.Empty(Play.Enemies());
         Assert.Equal("1", level.gm.Hearts.text);
     }
 
@@ -102,11 +100,11 @@ public class LevelTests
     public void SubWaveWaitsItsDelayThenSpawnsItsCountApart()
     {
         Do("press start", "wait 1.9");
-        Assert.Empty(Enemies());
+        Assert.Empty(Play.Enemies());
         Do("wait 0.3");
-        Assert.Single(Enemies());
+        Assert.Single(Play.Enemies());
         Do("wait 1.5");
-        Assert.Equal(2, Enemies().Length);
+        Assert.Equal(2, Play.Enemies().Length);
         Do("wait 4.8");
         Assert.Equal(3, Children(level.spawns[0], "Soldier"));
         Assert.Equal(1, Children(level.spawns[0], "Brute"));
@@ -119,13 +117,13 @@ public class LevelTests
         Do("wait 4", "press start");
         Assert.False(level.startPanel.activeSelf);
         Do("wait 2.9");
-        Assert.Empty(Enemies());
+        Assert.Empty(Play.Enemies());
         Do("wait 0.2");
-        Assert.Single(Enemies());
+        Assert.Single(Play.Enemies());
         Do("wait 6.8");
-        Assert.Equal(3, Enemies().Length);
+        Assert.Equal(3, Play.Enemies().Length);
         Do("wait 0.2");
-        Assert.Equal(5, Enemies().Length);
+        Assert.Equal(5, Play.Enemies().Length);
     }
 
     [Fact]
@@ -133,8 +131,8 @@ public class LevelTests
     {
         level.baseObject.SetActive(false);
         Do("press start");
-        WaitUntil(() => Enemies().Any());
-        TDEnemy enemy = Enemies()[0];
+        WaitUntil(() => Play.Enemies().Any());
+        TDEnemy enemy = Play.Enemies()[0];
         Assert.Same(level.spawns[0].transform, enemy.transform.parent);
         Vector3 facing = enemy.transform.forward;
         Engine.Frame();
@@ -152,9 +150,9 @@ public class LevelTests
     public void KilledEnemyPaysOnceAndIsGoneAboutASecondLater()
     {
         Do("press start");
-        WaitUntil(() => Enemies().Any());
+        WaitUntil(() => Play.Enemies().Any());
         Do("wait 0.1");
-        TDEnemy enemy = Enemies()[0];
+        TDEnemy enemy = Play.Enemies()[0];
         enemy.TakeDamage(100);
         enemy.TakeDamage(100);
         Assert.Equal(210, level.gm.Coins);
@@ -280,7 +278,7 @@ public class LevelTests
         Do("press start");
         WaitUntil(() => level.gm.health < 10);
         Assert.Equal("9", level.gm.Hearts.text);
-        Assert.Single(Enemies(), enemy => enemy.isDead);
+        Assert.Single(Play.Enemies(), enemy => enemy.isDead);
         level.gm.health = 1;
         WaitUntil(() => level.gm.health < 1);
         Assert.Equal("0", level.gm.Hearts.text);
@@ -339,10 +337,10 @@ public class LevelTests
         Do("press start", "wait 2.5");
         Time.timeScale = 0.5f;
         Do("press pause");
-        Vector3 at = Enemies()[0].transform.position;
+        Vector3 at = Play.Enemies()[0].transform.position;
         Do("wait 1");
         Assert.True(level.pausePanel.activeSelf);
-        Assert.Equal(at, Enemies()[0].transform.position);
+        Assert.Equal(at, Play.Enemies()[0].transform.position);
         Do("press pause");
         Assert.False(level.pausePanel.activeSelf);
         Assert.Equal(0.5f, Time.timeScale);

@@ -109,13 +109,10 @@ namespace UnityEngine
 
         internal static void Send(GameObject target, string message, object argument)
         {
-            if (target.activeInHierarchy)
+            foreach (MonoBehaviour behaviour in Behaviours(new[] { target }))
             {
-                foreach (MonoBehaviour behaviour in Behaviours(new[] { target }))
-                {
-                    Begin(behaviour);
-                    Call(behaviour, message, argument);
-                }
+                Begin(behaviour);
+                Call(behaviour, message, argument);
             }
         }
 
