@@ -34,7 +34,7 @@ public class BuildPlace : MonoBehaviour {
     /// <summary>
     /// Applied to every spawned tower whose type is not none.
     /// </summary>
-    Vector3 archerTowerScale = new Vector3(0.25f,0.75f,0.25f);
+    Vector3 towerScale = new Vector3(0.25f,0.75f,0.25f);
 
     bool selected;
 
@@ -132,7 +132,7 @@ public class BuildPlace : MonoBehaviour {
 
         if(tType!= TowerType.none)
         {
-            currentTower.transform.localScale = archerTowerScale;
+            currentTower.transform.localScale = towerScale;
         }
         
     }

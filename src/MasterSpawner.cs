@@ -157,10 +157,10 @@ public class MasterSpawner : MonoBehaviour
         private void Spawn(GameObject spawnLoc)
         {
             //spawns enemy
-            GameObject x = Instantiate(enemyPrefab, spawnLoc.transform.position, Quaternion.identity) as GameObject;
+            GameObject enemy = Instantiate(enemyPrefab, spawnLoc.transform.position, Quaternion.identity) as GameObject;
 
             //parents to spawn for organization
-            x.transform.SetParent(spawnLoc.transform);
+            enemy.transform.SetParent(spawnLoc.transform);
 
             // numOfEnemies is a float, so a count of 2.5 spawns three enemies: 2.5, 1.5, 0.5, then
             // -0.5.

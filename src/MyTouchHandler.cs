@@ -238,15 +238,15 @@ public class MyTouchHandler : MonoBehaviour
 
                 // The previous spot is kept so its range ring can be hidden when a different spot
                 // is picked.
-                BuildPlace tempBP = bp;
+                BuildPlace previousBP = bp;
                 bp = hit.transform.GetComponent<BuildPlace>();
 
                 //If the selected tile is new then set the previously used tile's range display as off.
-                if (tempBP != null)
+                if (previousBP != null)
                 {
-                    if (tempBP.ID != bp.ID)
+                    if (previousBP.ID != bp.ID)
                     {
-                        tempBP.toggleRangeDisplay(false);
+                        previousBP.toggleRangeDisplay(false);
                     }
                 }
 
@@ -281,9 +281,9 @@ public class MyTouchHandler : MonoBehaviour
 
             // On Android this needs an active touch. The deltas are negated so the view moves against
             // the finger.
-            Vector2 tempPos = androidBuild ? Input.GetTouch(0).deltaPosition : MouseDeltaPosition();
+            Vector2 delta = androidBuild ? Input.GetTouch(0).deltaPosition : MouseDeltaPosition();
 
-            transform.Translate(-tempPos.x * CAMERA_MOVE_SPEED, 0, -tempPos.y * CAMERA_MOVE_SPEED);
+            transform.Translate(-delta.x * CAMERA_MOVE_SPEED, 0, -delta.y * CAMERA_MOVE_SPEED);
         }
         else
         {

@@ -102,10 +102,10 @@ public class TDEnemy : MonoBehaviour
             // the XZ plane.
             transform.position = Vector3.MoveTowards(this.transform.position, new Vector3(nodes[index].transform.position.x, transform.position.y, nodes[index].transform.position.z), speed * Time.deltaTime);
             //each index, need to check to see if enemy is close. 
-            float test = Vector3.Distance(transform.position, new Vector3(nodes[index].transform.position.x, transform.position.y, nodes[index].transform.position.z));
+            float distance = Vector3.Distance(transform.position, new Vector3(nodes[index].transform.position.x, transform.position.y, nodes[index].transform.position.z));
 
             //Checks to see if the distance between the enemy and the node is correct
-            if (test <= stoppingDistance)
+            if (distance <= stoppingDistance)
             {
 
                 //Checks to see if the enemy has reaached the end of the nodes.
