@@ -39,11 +39,7 @@ public class Bullet : MonoBehaviour {
         targetPos = new Vector3(target.transform.position.x, transform.position.y, target.transform.position.z);
         Vector3 dir = targetPos - transform.position;
 
-        Quaternion quart;
-
-        quart = Quaternion.LookRotation(dir);
-
-        transform.rotation = quart;
+        transform.rotation = Quaternion.LookRotation(dir);
     }
 
 	void OnTriggerEnter(Collider other){

@@ -143,7 +143,7 @@ public class Enemy : MonoBehaviour
 
 	public void Rotate(Transform target)
 	{
-		Vector3 dir = target.transform.position - new Vector3(transform.position.x, this.transform.position.y, transform.position.z );
+		Vector3 dir = target.transform.position - transform.position;
 
 		// For RotateTowards this is the maximum turn in radians per second. A magnitude delta of 0
 		// keeps the vector's length.

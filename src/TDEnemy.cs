@@ -142,8 +142,7 @@ public class TDEnemy : MonoBehaviour
 
 
         Vector3 newDirection = Vector3.RotateTowards(transform.forward, direction, speed_Rot, 0);
-        Quaternion changeInRot = Quaternion.LookRotation(newDirection);
-        transform.rotation = changeInRot;
+        transform.rotation = Quaternion.LookRotation(newDirection);
     }
 
     

@@ -304,7 +304,7 @@ public class TowerGUI : MonoBehaviour
         int level = buildLocation.level + 1;
 
         //if the next level is past the max level
-        if ((GM.MaxTowerLevel - 1) < level)
+        if (MaxLevel < level)
         {
             isMax = true;
             

@@ -1,5 +1,5 @@
-// One test a job of ../shared/JOBS.md, through the level as example/ builds it and the same frame
-// loop and input, then the rules those jobs rest on.
+// Plays the level as example/ builds it, with the same frame loop and input: one test for each thing
+// a player does, then the rules those rest on.
 using System;
 using System.IO;
 using System.Linq;
