@@ -111,7 +111,7 @@ public class MyTouchHandler : MonoBehaviour
             if (touch.phase == TouchPhase.Moved)
             {
                 secondPressPos = new Vector2(touch.position.x, touch.position.y);
-                currentSwipe = new Vector3(secondPressPos.x - firstPressPos.x, secondPressPos.y - firstPressPos.y);
+                currentSwipe = new Vector2(secondPressPos.x - firstPressPos.x, secondPressPos.y - firstPressPos.y);
 
                 if (currentSwipe.magnitude < minSwipeLength)
                 {
@@ -169,7 +169,7 @@ public class MyTouchHandler : MonoBehaviour
         if(Input.GetMouseButton(0))
         {
             secondClickPos = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
-            currentSwipe = new Vector3(secondClickPos.x - firstClickPos.x, secondClickPos.y - firstClickPos.y);
+            currentSwipe = new Vector2(secondClickPos.x - firstClickPos.x, secondClickPos.y - firstClickPos.y);
 
             if (currentSwipe.magnitude < minSwipeLength)
             {
